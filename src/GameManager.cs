@@ -1223,10 +1223,6 @@ public class GameManager : MonoBehaviour
             if (col[i].GetComponent<Player>())
             {
                 Player player = col[i].GetComponent<Player>();
-                // Weapon experience resets before the type check. A rejected drop on a player
-                // still sets it to 0.
-                player.weaponExp = 0;
-
                 // Inside each block of six weapons, the first three are for the Wu type and the
                 // last three for the Wen type. Index 20 gives 20 % 6 = 2, a Wu weapon.
                 int whichType = weaponIcom.whichWeapon % 6;
@@ -1253,6 +1249,8 @@ public class GameManager : MonoBehaviour
                     return;
                 }
 
+                // Weapon experience starts again with the new weapon; a rejected drop keeps it.
+                player.weaponExp = 0;
                 view.ShowText.text = "";
 
                 player.ReCountAtk();
@@ -1355,7 +1353,6 @@ public class GameManager : MonoBehaviour
             if (col[i].GetComponent<Player>())
             {
                 Player player = col[i].GetComponent<Player>();
-                player.clothExp = 0;
                 // Even cloth indexes are for Wu and odd ones for Wen.
                 int whichType = clothIcon.whichCloth % 2;
                 if (player.characterDefine.Type == CharacterType.Wu && whichType < 1)
@@ -1380,6 +1377,7 @@ public class GameManager : MonoBehaviour
                     return;
                 }
 
+                player.clothExp = 0;
                 view.ShowText.text = "";
                 player.ReCountDef();
                 if (player.OnClothChange!=null)
