@@ -109,16 +109,9 @@ public class Player : Character
     public void ReCountAtk()
     {
         int weaponAtk = (int)(weaponDefine.Atk / 20f * (1 + (float)WeaponLv() / MaxEquipLv));
-        battleAtk = characterDefine.Atk / 20 + Lv() / 2 + weaponAtk;
-        if (battleAtk < 0)
-        {
-            battleAtk = 0;
-        }
-        else if (battleAtk > 30)
-        {
-            battleAtk = 30;
-        }
-        ShowAtkNum();
+        //AddAtk从0加起，限制在0..30并显示
+        battleAtk = 0;
+        AddAtk(characterDefine.Atk / 20 + Lv() / 2 + weaponAtk);
     }
 
     /// <summary>
