@@ -1,17 +1,26 @@
 // This program plays Unity's part for the game in src/: it builds the three scenes in code, runs frames and
 // turns typed lines into the clicks and drags Unity would deliver. It is a stand-in, not the game.
 // This file: the scene build functions (registered by build index in Host.Setup) and the prefabs.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Plays the part of a prefab's animation: in Unity these effects and messages animate briefly and then
-/// remove themselves, so here they just go away after 1.5 s of game time.
+/// remove themselves, so here they write one console line as they appear (the prefab's name, and the
+/// number a hurtNum or healNum shows) and go away after 1.5 s of game time.
 /// </summary>
 public class Fade : MonoBehaviour
 {
-    void Start() { Destroy(gameObject, 1.5f); }
+    void Start()
+    {
+        var hurt = GetComponent<HurtNum>();
+        var heal = GetComponent<HealNum>();
+        var num = hurt != null ? hurt.num : heal != null ? heal.num : null;
+        Console.WriteLine("[" + name.Replace("(Clone)", "") + (num != null && num.sprite != null ? " " + num.sprite.name : "") + "]");
+        Destroy(gameObject, 1.5f);
+    }
 }
 
 public static class Scenes

@@ -13,6 +13,8 @@ public class BattleTests : GameTest
         Model.step = 3;
         gm.PrepareBattle();
         Assert.Equal(1, Clones("NoplayerWarn"));
+        Run("wait 0"); // the host's console line for a message on screen
+        Assert.Contains("[NoplayerWarn]", console.ToString());
         Assert.False(View.losePanel.activeSelf);
         Model.step = 1;
         gm.PrepareBattle();
@@ -34,6 +36,7 @@ public class BattleTests : GameTest
         Assert.Equal("普通状态", Model.gameState);
         Assert.Contains(p, Model.playerList);
         Assert.False(View.losePanel.activeSelf);
+        Assert.Matches(@"\[ShowStartBattle\][\s\S]*\[(melee|ranged|magic)Attack\][\s\S]*\[hurtNum \d+\][\s\S]*\[ShowWinBattle\]", console.ToString());
     }
 
     [Fact]
