@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour
         model.hasKill = int.Parse(loaddata[2]);
         // Difficulty goes back into PlayerPrefs, not the model, because AddEnemy and AddBoss read
         // it from there.
-        PlayerPrefs.SetFloat("HardLevel", float.Parse(loaddata[3]));
+        PlayerPrefs.SetFloat("HardLevel", float.Parse(loaddata[3], System.Globalization.CultureInfo.InvariantCulture));
         int playerCount = int.Parse(loaddata[4]);
 
         for (int i = 0; i < playerCount; i++)

@@ -413,9 +413,8 @@ public class Model : MonoBehaviour
         {
             hardLevel = PlayerPrefs.GetFloat("HardLevel");
         }
-        // The float is formatted with the current culture. A culture that uses a comma as the
-        // decimal mark would split 1.2 into two fields.
-        sb.Append(hardLevel + ",");
+        // The invariant culture keeps a dot as the decimal mark, so 1.2 stays one field.
+        sb.Append(hardLevel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",");
         //存储玩家属性
         sb.Append(playerList.Count + ",");
         for (int i = 0; i < playerList.Count; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -16,6 +17,7 @@ public abstract class GameTest : IDisposable
 {
     protected readonly StringWriter console = new StringWriter();
     readonly TextWriter stdout = Console.Out;
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
     protected GameTest()
     {
@@ -28,6 +30,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Console.SetOut(stdout);
+        CultureInfo.CurrentCulture = culture;
         Assert.Empty(Engine.Errors);
     }
 

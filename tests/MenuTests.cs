@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -100,6 +101,7 @@ public class MenuTests : GameTest
     [Fact]
     public void Continue_RebuildsTheTeamSavedOnExit_WithGearExpAndDamage()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma as the decimal mark
         NewGame(1.2f);
         var wu = Recruit(0);
         var wen = Recruit(HeroOf(CharacterType.Wen, Sex.Woman));
