@@ -859,7 +859,7 @@ public class GameManager : MonoBehaviour
         {
             for (int i = model.propotyShowPanels.Count - 1; i >= 0; i--)
             {
-                model.propotyShowPanels[i].gameObject.SetActive(false);
+                Destroy(model.propotyShowPanels[i].gameObject);
             }
             model.propotyShowPanels = new List<PropotyShowPanel>();
             model.isShowPropoty = false;
@@ -1922,7 +1922,7 @@ public class GameManager : MonoBehaviour
         {
             for (int i = model.propotyShowPanels.Count - 1; i >= 0; i--)
             {
-                model.propotyShowPanels[i].gameObject.SetActive(false);
+                Destroy(model.propotyShowPanels[i].gameObject);
             }
             model.propotyShowPanels = new List<PropotyShowPanel>();
             model.isShowPropoty = false;
@@ -2469,7 +2469,7 @@ public class GameManager : MonoBehaviour
             {
                 int whichshow3;
                 bool isshow3 = enemy.enemyEquips[i].OnAfterAttack(out whichshow3);
-                ShowBuff(enemy, player, whichshow3);
+                ShowEnemyBuff(enemy, player, whichshow3);
                 if (isshow3) yield return new WaitForSeconds(0.51f);
             }
 
