@@ -8,15 +8,14 @@ public class CharacterName : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        character.OnChangePlace += () => MovePlace();
-        character.OnPlayerDestory += () => OnPlayerDisable();
+        character.OnChangePlace += MovePlace;
+        character.OnPlayerDestory += OnPlayerDisable;
         MovePlace();
     }
     void OnDisable()
     {
-        // These lambdas are new instances, so this removal does not match the ones added in Start.
-        character.OnChangePlace -= () => MovePlace();
-        character.OnPlayerDestory -= () => OnPlayerDisable();
+        character.OnChangePlace -= MovePlace;
+        character.OnPlayerDestory -= OnPlayerDisable;
     }
     void OnPlayerDisable()
     {
