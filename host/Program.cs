@@ -43,8 +43,7 @@ public static class Host
         catch (TargetInvocationException e) when (e.InnerException != null)
         {
             // The game's code threw during a press or a click: report it as Unity's console would.
-            output.WriteLine("Exception: " + e.InnerException);
-            Engine.Errors.Add(e.InnerException);
+            Engine.Report(e);
         }
         Engine.RunUntilIdle(600);
     }

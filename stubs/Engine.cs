@@ -170,7 +170,7 @@ namespace UnityEngine
 
         static bool Due(double at, int frame) => frameCount >= frame && now + Eps >= at;
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Console.WriteLine("Exception: " + e);
