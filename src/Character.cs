@@ -12,7 +12,7 @@ public class Character : MonoBehaviour
     public Action AttackAction;
 
     //Base Info
-    public UnityEngine.GameObject HorsePanel;
+    public GameObject HorsePanel;
     public CharacterDefine characterDefine;
     public SpriteRenderer WeaponSp;
     public SpriteRenderer ClothSp;

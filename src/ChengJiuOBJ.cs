@@ -7,7 +7,4 @@ using UnityEngine.UI;
 public class ChengJiuOBJ : MonoBehaviour
 {
     public Text[] infoText;
-    public ChengJiuOBJ()
-    {
-    }
 }

@@ -51,7 +51,7 @@ public class Equipment //装备
     }
     public virtual bool OnPeopleDie(out int buffShow)
     { //有人死亡
-        buffShow = 0; ;
+        buffShow = 0;
         return false;
     }
     public virtual bool OnDodge(out int buffShow)
@@ -142,7 +142,7 @@ public class Horse05 : Horse
     public override bool OnBeHit(Character enemey, out int buffshow)
     {
         // Below 20% defence, heals a third of max, clamped to 3..10, e.g. a max of 45 heals 10.
-        if ((float)character.battleDef / (float)character.battleDefMax < 0.2f)
+        if ((float)character.battleDef / character.battleDefMax < 0.2f)
         {
             int num = character.battleDefMax / 3;
             if (num < 3)
@@ -210,7 +210,7 @@ public class Horse08 : Horse
         }
         if (hasShieldEnemy.Count != 0)
         {
-            int random = (int)UnityEngine.Random.Range(0, hasShieldEnemy.Count);
+            int random = UnityEngine.Random.Range(0, hasShieldEnemy.Count);
             hasShieldEnemy[random].RemoveShield();
             character.AddShield();
             buffshow = 1;

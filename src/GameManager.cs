@@ -144,7 +144,7 @@ public class GameManager : MonoBehaviour
             if (player.isCut)
             {
                 player.characterDefine.CharacterSex = Sex.Woman;
-                player.BodySp.sprite = player.BodySp.sprite = view.womanSprite;
+                player.BodySp.sprite = view.womanSprite;
             }
 
             if (player.isKuiHua)
@@ -642,7 +642,6 @@ public class GameManager : MonoBehaviour
 
         model.gameState = "普通状态";
         view.upPanel.SetActive(true);
-        view.DownUImon.SetActive(true);
         view.DownUImon.SetActive(true);
         view.lvText.gameObject.SetActive(false);
         model.whichYear++;
@@ -2244,7 +2243,7 @@ public class GameManager : MonoBehaviour
                 }
                 Vector3 cb = new Vector3(-1, 1, 0);
 
-                Instantiate(instance.view.BAOJiNum).transform.position = enemy.transform.position + cb;
+                Instantiate(view.BAOJiNum).transform.position = enemy.transform.position + cb;
             }
 
             // Weakness sets 1.5x base attack and replaces any crit result computed above.
@@ -2493,7 +2492,7 @@ public class GameManager : MonoBehaviour
                     model.bAtk = (int)(enemy.battleAtk * 1.5f);
                     Vector3 cb = new Vector3(-1, 1, 0);
 
-                    Instantiate(instance.view.BAOJiNum).transform.position = player.transform.position + cb;
+                    Instantiate(view.BAOJiNum).transform.position = player.transform.position + cb;
                 }
                 int whichshow;
                 bool isshow = player.weaponDefine.weapon.OnBeHit(enemy, out whichshow);
@@ -2863,35 +2862,35 @@ public class GameManager : MonoBehaviour
         view.LiShiText.text = string.Format("历时{0}年,共击败{1}个敌人。", model.whichYear-1,model.hasKill);
         if (model.whichYear < 5)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>少年，你这也太短了吧！</color>");
+            view.PingJiaText.text = "评分:<color=blue>少年，你这也太短了吧！</color>";
         }
         else if (model.whichYear < 10)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>不行啊，少年！</color>");
+            view.PingJiaText.text = "评分:<color=blue>不行啊，少年！</color>";
         }
         else if (model.whichYear < 15)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>哎！还是稍微短了点！</color>");
+            view.PingJiaText.text = "评分:<color=blue>哎！还是稍微短了点！</color>";
         }
         else if (model.whichYear < 20)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>大多数人都是倒在这个地方！</color>");
+            view.PingJiaText.text = "评分:<color=blue>大多数人都是倒在这个地方！</color>";
         }
         else if (model.whichYear < 25)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>已经很不错了，再加把油！</color>");
+            view.PingJiaText.text = "评分:<color=blue>已经很不错了，再加把油！</color>";
         }
         else if (model.whichYear < 30)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>在坚持一下下就胜利啦！</color>");
+            view.PingJiaText.text = "评分:<color=blue>在坚持一下下就胜利啦！</color>";
         }
         else if (model.whichYear < 40)
         {
-            view.PingJiaText.text = string.Format("评分:<color=blue>大吉大利，晚上吃鸡！</color>");
+            view.PingJiaText.text = "评分:<color=blue>大吉大利，晚上吃鸡！</color>";
         }
         else
         {
-            view.PingJiaText.text = string.Format("<color=blue>恭喜你顺利通关！请等待开发者更新！</color>");
+            view.PingJiaText.text = "<color=blue>恭喜你顺利通关！请等待开发者更新！</color>";
         }
         // The save is cleared before the ad is shown, so closing the app at this point cannot
         // bring back a finished run.

@@ -36,8 +36,8 @@ public class CanvasFix : MonoBehaviour
     }
     public float sceamFixed()
     {
-        float height = UnityEngine.Screen.height;
-        float width = UnityEngine.Screen.width;
+        float height = Screen.height;
+        float width = Screen.width;
         // Height over width, e.g. 1080x1920 portrait gives 1.78 and 1920x1080 landscape gives
         // 0.5625.
         return height / width;
@@ -65,10 +65,10 @@ public class BOSSView : MonoBehaviour
     public UnityEngine.UI.Text[] playerNames;
     public UnityEngine.UI.Image BOSSHeadIMG;
     public UnityEngine.UI.Image BOSSNameIMG;
-    public UnityEngine.Animation bossViewAni;
+    public Animation bossViewAni;
     void Start()
     {
         if (bossViewAni == null)
-            bossViewAni = GetComponent<UnityEngine.Animation>();
+            bossViewAni = GetComponent<Animation>();
     }
 }
