@@ -239,8 +239,7 @@ public class Character : MonoBehaviour
         dir.z = 0;
         // Turns the projectile so its left side points from the attacker toward the target.
         float f = Vector3.SignedAngle(Vector3.left, dir, Vector3.forward);
-        var q = Quaternion.Euler(0, 0, f);
-        hit.transform.rotation = q;
+        hit.transform.rotation = Quaternion.Euler(0, 0, f);
         hit.transform.DOMove(enemy.transform.position, 0.35f).SetEase(Ease.Linear);
         yield return new WaitForSeconds(0.35f);
         transform.position = playerplace;

@@ -25,7 +25,6 @@ public class CharacterName : MonoBehaviour
     public void MovePlace()
     {
         // Converts the world position plus offset to screen space for a UI label.
-        Vector3 endPlace = Camera.main.WorldToScreenPoint(character.transform.position+offect);
-        transform.position = endPlace;
+        transform.position = Camera.main.WorldToScreenPoint(character.transform.position+offect);
     }
 }

@@ -26,8 +26,7 @@ public class Cloth09 : ClothItem
     public override bool OnEndBattle(out int buffshow)
     {
         #region
-        int hlian = character.battleDefMax - 1;
-        character.Heal(hlian);
+        character.Heal(character.battleDefMax - 1);
         #endregion
         buffshow = 0;
         return false;

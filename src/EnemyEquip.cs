@@ -28,8 +28,7 @@ public class EnemyEquip02 : EnemyEquip
         // 40% chance to heal a fifth of max defence, rounded down, e.g. 12 heals 2.
         if (UnityEngine.Random.Range(0, 100) >= 60)
         {
-            int num = character.battleDefMax / 5;
-            character.Heal(num);
+            character.Heal(character.battleDefMax / 5);
             buffshow = 1;
             return true;
         }

@@ -548,11 +548,10 @@ public class GameManager : MonoBehaviour
 
         for(int i=0;i<playerCount;i++)
         {
-            float weidth = textWidth;
             Player player = model.playerList[i];
             // playerCount is a float so that count/2 keeps the half step for even counts. With 2
             // players the positions are -1.9 and 1.9.
-            var place = new Vector2((i - playerCount / 2f + 0.5f) * weidth, -2.3f);
+            var place = new Vector2((i - playerCount / 2f + 0.5f) * textWidth, -2.3f);
 
             if (i < playerCount - 1)
             {
@@ -576,10 +575,9 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < playerCount; i++)
         {
-            float weidth = textWidth;
             Player player = model.playerList[i];
 
-            var place = new Vector2((i - playerCount / 2f + 0.5f) * weidth, -2.3f);
+            var place = new Vector2((i - playerCount / 2f + 0.5f) * textWidth, -2.3f);
             player.transform.position = place;
 
             if (player.OnChangePlace != null)
@@ -669,9 +667,8 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < enemyCount; i++)
         {
-            float weidth = textWidth;
             Enemy enemy = model.enemyList[i];
-            var place = new Vector2((i - enemyCount / 2f + 0.5f) * weidth, 2.3f);
+            var place = new Vector2((i - enemyCount / 2f + 0.5f) * textWidth, 2.3f);
 
             if (i < enemyCount - 1)
             {
@@ -695,10 +692,9 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < enemyCount; i++)
         {
-            float weidth = textWidth;
             Enemy enemy = model.enemyList[i];
 
-            var place = new Vector2((i - enemyCount / 2f + 0.5f) * weidth, 2.3f);
+            var place = new Vector2((i - enemyCount / 2f + 0.5f) * textWidth, 2.3f);
             enemy.transform.position = place;
             if (enemy.OnChangePlace != null)
             {
@@ -741,9 +737,8 @@ public class GameManager : MonoBehaviour
                 // index written back so placeInList matches its list slot.
                 int fromIndex = player.placeInList;
                 int toIndex = model.currentPlayer.placeInList;
-                Player startPlayer = player;
                 model.playerList[fromIndex] = model.currentPlayer;
-                model.playerList[toIndex] = startPlayer;
+                model.playerList[toIndex] = player;
                 model.playerList[fromIndex].placeInList = fromIndex;
                 model.playerList[toIndex].placeInList = toIndex;
                 model.currentPlayer = null;

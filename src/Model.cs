@@ -95,8 +95,7 @@ public class Model : MonoBehaviour
         {
             return;
         }
-        string wsJsonString = wJsonAsset.text;
-        weaponJsonData = JsonMapper.ToObject(wsJsonString);
+        weaponJsonData = JsonMapper.ToObject(wJsonAsset.text);
         weaponDic = new WeaponDefine[weaponJsonData.Count];
         for (int i = 0; i < weaponJsonData.Count; i++)
         {
@@ -118,8 +117,7 @@ public class Model : MonoBehaviour
         {
             return;
         }
-        string csJsonString = cJsonAsset.text;
-        clothJsonData = JsonMapper.ToObject(csJsonString);
+        clothJsonData = JsonMapper.ToObject(cJsonAsset.text);
         clothDic = new ClothDefine[clothJsonData.Count];
         for (int i = 0; i < clothJsonData.Count; i++)
         {
@@ -139,8 +137,7 @@ public class Model : MonoBehaviour
         {
             return;
         }
-        string hsJsonString = hJsonAsset.text;
-        horseJsonData = JsonMapper.ToObject(hsJsonString);
+        horseJsonData = JsonMapper.ToObject(hJsonAsset.text);
         horseDic = new HorseDefine[horseJsonData.Count];
         for (int i = 0; i < horseJsonData.Count; i++)
         {
@@ -440,8 +437,7 @@ public class Model : MonoBehaviour
     {
         // When no save exists, GetString returns an empty string, and this yields a single empty
         // element.
-        string[] datas = PlayerPrefs.GetString("Data").Split(',');
-        return datas;
+        return PlayerPrefs.GetString("Data").Split(',');
     }
 
     /// <summary>

@@ -24,8 +24,7 @@ public class Weapon02 : Weapon
         // 40% chance to heal a third of max defence, rounded down.
         if (UnityEngine.Random.Range(0, 100) >= 60)
         {
-            int num = character.battleDefMax / 3;
-            character.Heal(num);
+            character.Heal(character.battleDefMax / 3);
             buffshow = 1;
             return true;
         }
@@ -206,8 +205,7 @@ public class Weapon13 : Weapon
         if (combo <= 0)
             combo = 2;
         // Each hit deals 55% of bAtk, truncated, e.g. 10 becomes 5.
-        int bAtk = (int)(GameManager.instance.model.bAtk * 0.55f);
-        GameManager.instance.model.bAtk = bAtk;
+        GameManager.instance.model.bAtk = (int)(GameManager.instance.model.bAtk * 0.55f);
         buffshow = 0;
         return false;
     }
@@ -239,8 +237,7 @@ public class Weapon14 : Weapon
     public override bool OnKill(out int buffshow)
     {
         // A kill heals a third of max defence, rounded down.
-        int num = character.battleDefMax / 3;
-        character.Heal(num);
+        character.Heal(character.battleDefMax / 3);
         buffshow = 1;
         return true;
     }

@@ -11,9 +11,8 @@ public class Weapon16 : Weapon
         // rolls.
         if (Random.Range(0, 100) < 15)
         {
-            int d = 999;
             // This replaces the pending attack value rather than adding to it.
-            GameManager.instance.model.bAtk = d;
+            GameManager.instance.model.bAtk = 999;
             buffshow = 1;
             return true;
         }

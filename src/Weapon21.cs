@@ -21,8 +21,7 @@ public class Weapon21:Weapon
         // This refills the count when a new attack sequence starts after the previous one ran out.
         if (combo <= 0) combo = Random.Range(2, 5);
         // Each strike deals 35% of the attack, truncated; for example, 20 becomes 7.
-        int atk = (int)(GameManager.instance.model.bAtk * 0.35f);
-        GameManager.instance.model.bAtk = atk;
+        GameManager.instance.model.bAtk = (int)(GameManager.instance.model.bAtk * 0.35f);
         buffshow = 0;
         return false;
     }
