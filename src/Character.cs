@@ -89,13 +89,13 @@ public class Character : MonoBehaviour
             full = true;
         }
         battleDef = endDef;
-        IEHeal(startDef, endDef);
+        ShowHeal(startDef, endDef);
         return full;
     }
     /// <summary>
     /// Shows the healed amount and the new defence; nothing happens when the value did not change.
     /// </summary>
-    public void IEHeal(int startDef, int EndDef)
+    public void ShowHeal(int startDef, int EndDef)
     {
         if (startDef == EndDef)
             return;
@@ -308,7 +308,7 @@ public class Character : MonoBehaviour
         {
             battleDef = 1;
         }
-        IEHeal(startDef, battleDef);
+        ShowHeal(startDef, battleDef);
     }
     /// <summary>
     /// Only one shield object is kept; a second call does nothing.

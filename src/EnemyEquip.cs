@@ -108,20 +108,20 @@ public class EnemyEquip06 : EnemyEquip
     public override bool OnAfterAttack(out int buffshow)
     {
         List<Enemy> enemies = GameManager.instance.model.enemyList;
-        List<Enemy> enemy = new List<Enemy>();
+        List<Enemy> unshielded = new List<Enemy>();
         for (int i = 0; i < enemies.Count; i++)
         {
             if (!enemies[i].isShield)
             {
                 if (enemies[i] != character)
                 {
-                    enemy.Add(enemies[i]);
+                    unshielded.Add(enemies[i]);
                 }
             }
         }
-        if (enemy.Count > 0)
+        if (unshielded.Count > 0)
         {
-            enemy[UnityEngine.Random.Range(0, enemy.Count)].AddShield();
+            unshielded[UnityEngine.Random.Range(0, unshielded.Count)].AddShield();
             buffshow = 1;
             return true;
         }

@@ -249,10 +249,10 @@ public class GameManager : MonoBehaviour
         tp.transform.position = place;
         yield return new WaitForSeconds(0.45f);
         Destroy(tp);
-        Enemy player = model.enemyList[model.enemyList.Count - 1];
-        player.transform.position = place;
+        Enemy enemy = model.enemyList[model.enemyList.Count - 1];
+        enemy.transform.position = place;
 
-        if (player.OnChangePlace != null)
+        if (enemy.OnChangePlace != null)
         {
             model.enemyList[model.enemyList.Count - 1].OnChangePlace();
         }
@@ -543,7 +543,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void RePlacePlayerNormal()
     {
-        float textWidth = 3.8f;
+        float slotWidth = 3.8f;
         float playerCount = model.playerList.Count;
 
         for(int i=0;i<playerCount;i++)
@@ -551,7 +551,7 @@ public class GameManager : MonoBehaviour
             Player player = model.playerList[i];
             // playerCount is a float so that count/2 keeps the half step for even counts. With 2
             // players the positions are -1.9 and 1.9.
-            var place = new Vector2((i - playerCount / 2f + 0.5f) * textWidth, -2.3f);
+            var place = new Vector2((i - playerCount / 2f + 0.5f) * slotWidth, -2.3f);
 
             if (i < playerCount - 1)
             {
@@ -570,14 +570,14 @@ public class GameManager : MonoBehaviour
 
     public void RePlacePlayerBattle()
     {
-        float textWidth = 3.8f;
+        float slotWidth = 3.8f;
         float playerCount = model.playerList.Count;
 
         for (int i = 0; i < playerCount; i++)
         {
             Player player = model.playerList[i];
 
-            var place = new Vector2((i - playerCount / 2f + 0.5f) * textWidth, -2.3f);
+            var place = new Vector2((i - playerCount / 2f + 0.5f) * slotWidth, -2.3f);
             player.transform.position = place;
 
             if (player.OnChangePlace != null)
@@ -662,13 +662,13 @@ public class GameManager : MonoBehaviour
     #region 敌方布局操作
     public void RePlaceEnemyNormal()
     {
-        float textWidth = 3.8f;
+        float slotWidth = 3.8f;
         float enemyCount = model.enemyList.Count;
 
         for (int i = 0; i < enemyCount; i++)
         {
             Enemy enemy = model.enemyList[i];
-            var place = new Vector2((i - enemyCount / 2f + 0.5f) * textWidth, 2.3f);
+            var place = new Vector2((i - enemyCount / 2f + 0.5f) * slotWidth, 2.3f);
 
             if (i < enemyCount - 1)
             {
@@ -687,14 +687,14 @@ public class GameManager : MonoBehaviour
 
     public void RePlaceEnemyBattle()
     {
-        float textWidth = 3.8f;
+        float slotWidth = 3.8f;
         float enemyCount = model.enemyList.Count;
 
         for (int i = 0; i < enemyCount; i++)
         {
             Enemy enemy = model.enemyList[i];
 
-            var place = new Vector2((i - enemyCount / 2f + 0.5f) * textWidth, 2.3f);
+            var place = new Vector2((i - enemyCount / 2f + 0.5f) * slotWidth, 2.3f);
             enemy.transform.position = place;
             if (enemy.OnChangePlace != null)
             {
@@ -956,8 +956,8 @@ public class GameManager : MonoBehaviour
         {
             int random = UnityEngine.Random.Range(0, 100);
             // Each seat fills at 20 + year/5 percent, using integer division. Year 10 gives 22%.
-            int GamgeChance = 20+model.whichYear/5;
-            if (random < GamgeChance)
+            int seatChance = 20+model.whichYear/5;
+            if (random < seatChance)
             {
                 view.jiuGuanPeoples[i].gameObject.SetActive(true);
                 int whichC;
@@ -1054,36 +1054,36 @@ public class GameManager : MonoBehaviour
         int AtkShow = jiuGuanPeople.characterDefine.Atk / 20;
         int DefShow = jiuGuanPeople.characterDefine.Def / 10;
         
-        int whichSped;
+        int whichSex;
         string SexN;
         if (jiuGuanPeople.characterDefine.CharacterSex == Sex.Man)
         {
-            whichSped = 0;
+            whichSex = 0;
             SexN = "男";
         }
         else
         {
-            whichSped = 1;
+            whichSex = 1;
             SexN = "女";
         }
 
-        int whichyType;
+        int whichType;
         string TypeN;
         if (jiuGuanPeople.characterDefine.Type == CharacterType.Wen)
         {
             // typeSexSprites holds man and woman at 0 and 1 and the two types at 2 and 3.
-            whichyType = 2;
+            whichType = 2;
             TypeN = "文";
         }
         else
         {
-            whichyType = 3;
+            whichType = 3;
             TypeN = "武";
         }
         view.jiuguanAtk.sprite = view.numSprites[AtkShow];
         view.jiuguanDef.sprite = view.numSprites[DefShow];
-        view.jiuguanSex.sprite = view.typeSexSprites[whichSped];
-        view.jiuguanType.sprite = view.typeSexSprites[whichyType];
+        view.jiuguanSex.sprite = view.typeSexSprites[whichSex];
+        view.jiuguanType.sprite = view.typeSexSprites[whichType];
         view.jiuguanName.text = jiuGuanPeople.characterDefine.Name;
         view.ShowText.text = string.Format("{0}<{1}><{2}> 攻击:{3} 防御:{4}", jiuGuanPeople.characterDefine.Name,SexN,TypeN,AtkShow,DefShow);
     }
@@ -1968,18 +1968,18 @@ public class GameManager : MonoBehaviour
         if(model.whichYear>40)
         {
             GameObject warm = Resources.Load("BOSS/BOSSWarm") as GameObject;
-            GameObject ashow = Instantiate(warm);
+            GameObject warmShow = Instantiate(warm);
             yield return new WaitForSeconds(2.05f);
-            Destroy(ashow);
+            Destroy(warmShow);
 
             GameObject show = Resources.Load("BOSS/BOSS01SHOW") as GameObject;
-            GameObject bh =  Instantiate(show);
+            GameObject bossShow =  Instantiate(show);
             yield return new WaitForSeconds(1f);
 
             AddBoss("BOSS01");
 
             yield return new WaitForSeconds(0.5f);
-            Destroy(bh);
+            Destroy(bossShow);
 
             view.bossView.gameObject.SetActive(true);
             for (int i = 0; i < view.bossView.playerNames.Length; i++)
@@ -2962,26 +2962,26 @@ public class GameManager : MonoBehaviour
         // This uses the target's placeInList as an index into playerList and hits the slots on
         // either side where they exist. A target at index 0 hits slots 0 and 1.
         int ep = enemy.placeInList;
-        List<int> playerList = new List<int>();
+        List<int> targets = new List<int>();
         if (ep - 1 >= 0)
         {
-            playerList.Add(ep - 1);
+            targets.Add(ep - 1);
         }
-        playerList.Add(ep);
+        targets.Add(ep);
 
         if (ep + 1 < model.playerList.Count)
         {
-            playerList.Add(ep + 1);
+            targets.Add(ep + 1);
         }
 
-        for (int i = playerList.Count - 1; i >= 0; i--)
+        for (int i = targets.Count - 1; i >= 0; i--)
         {
-            if (model.playerList[playerList[i]].isShield)
+            if (model.playerList[targets[i]].isShield)
             {
-                model.playerList[playerList[i]].RemoveShield();
+                model.playerList[targets[i]].RemoveShield();
             }
 
-            else model.playerList[playerList[i]].Hurt(player.battleAtk + UnityEngine.Random.Range(-2,3));
+            else model.playerList[targets[i]].Hurt(player.battleAtk + UnityEngine.Random.Range(-2,3));
         }
     }
     #endregion

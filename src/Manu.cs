@@ -270,10 +270,10 @@ public class Manu : MonoBehaviour
         {
             // Hero i takes fields 4+4i through 7+4i, so hero 0 uses indices 4–7 and hero 1 uses
             // 8–11.
-            string nameName = cStrings[4 + 4 * i]; string weaponName = cStrings[5 + 4 * i];
+            string characterName = cStrings[4 + 4 * i]; string weaponName = cStrings[5 + 4 * i];
             string clothName = cStrings[6 + 4 * i]; string horseName = cStrings[7 + 4 * i];
             ChengJiuOBJ cObj = Instantiate(c, chengjiumon).GetComponent<ChengJiuOBJ>();
-            cObj.infoText[0].text = nameName;
+            cObj.infoText[0].text = characterName;
             cObj.infoText[1].text = weaponName;
             cObj.infoText[2].text = clothName;
             cObj.infoText[3].text = horseName;
