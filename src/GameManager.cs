@@ -1519,7 +1519,7 @@ public class GameManager : MonoBehaviour
                 break;
         }
         HorseDefine horseDefine = model.horseDic[horseIcon.whichhorse];
-        view.ShowText.text = string.Format("{4}{0}，闪避<color=blue>{1}</color>(满级<color=blue>{2}</color>) {3}", horseDefine.Name, horseDefine.Dodge+horseIcon.rate*2,horseDefine.Dodge+5+horseIcon.rate*2,horseDefine.ShowWord,s);
+        view.ShowText.text = string.Format("{4}{0}，闪避<color=blue>{1}</color>(满级<color=blue>{2}</color>) {3}", horseDefine.Name, horseDefine.Dodge+horseIcon.rate*2,horseDefine.Dodge+Player.MaxEquipLv+horseIcon.rate*2,horseDefine.ShowWord,s);
     }
 
     public void AddHorse(HorseIcon horseIcon)
